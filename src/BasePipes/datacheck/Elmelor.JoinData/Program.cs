@@ -16,6 +16,8 @@ namespace Elmelor.JoinData
             List<pipe> allpp = new List<pipe>();
             using (var csv = new CsvReader(new StreamReader("pdata.csv")))
             {
+                csv.Read();
+                csv.ReadHeader();
                 while (csv.Read())
                 {
                     pipe p = new pipe();
@@ -32,6 +34,8 @@ namespace Elmelor.JoinData
             List<failpipe> allfp = new List<failpipe>();
             using (var csv = new CsvReader(new StreamReader("pfail.csv")))
             {
+                csv.Read();
+                csv.ReadHeader();
                 while (csv.Read())
                 {
                     failpipe p = new failpipe();
