@@ -1,5 +1,4 @@
 using CsvHelper;
-using CsvHelper.Configuration;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
