@@ -67,8 +67,7 @@ namespace Elmelor.JoinData
             var full = allfp.Where(p=>p.part_year>0).OrderBy(p => p.part_id).ThenBy(p => p.fail_year).ThenBy(p => p.part_year).ToList();
 
             Console.WriteLine($"{DateTime.Now} saving...");
-            string text = JsonConvert.SerializeObject(full);
-            File.WriteAllText("p_fail_events.json", text);
+            File.WriteAllText("p_fail_events.json", JsonConvert.SerializeObject(full));
             using (var outfile = new CsvWriter(new StreamWriter(new FileStream("p_fail_events.csv", FileMode.Create))))
             {
                 outfile.WriteRecords(full);
